@@ -28,7 +28,7 @@ public class Element : MonoBehaviour {
 			}
 }	
 	
-	public void AddDamage (int a) {
+	public void AddDamage (float a) {
 		// Every hit slows time briefly, blocked hits included.
 		GameObject.FindGameObjectWithTag("Null").SendMessage("Slow",0.15f);
 		if(DontDamage)
@@ -43,7 +43,7 @@ public class Element : MonoBehaviour {
 		// Removing the joints and Element scripts turns the part into loose debris that can no
 		// longer deal or take hits.
 		if(HP <= 0){//Если < или = 0 удаляем все скрипты, отвечающие за изменение
-			GameObject.FindGameObjectWithTag("Null").SendMessage("Slow",0.5);
+			GameObject.FindGameObjectWithTag("Null").SendMessage("Slow",0.5f);
 			// Losing the head kills the whole body: every part is released and retagged "temp".
 			if(CompareTag("Head")){
 				if(gameObject.GetComponent<ControlPlayer1>())

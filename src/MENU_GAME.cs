@@ -35,7 +35,7 @@ public class MENU_GAME : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		//Эффект замедления
-		if(Time.time - SlowMoTimer > SlowMoInterval && MenuMod >= 1) { Time.timeScale = 1;}
+		if(Time.time - SlowMoTimer > SlowMoInterval && MenuMod >= 1) { Time.timeScale = 1; SlowMoEffect(false);}
 		//Если Игрок удален - отображаем смерть
 		if(GameObject.FindGameObjectsWithTag("Player").Length == 0){SetMode(2);}
 		

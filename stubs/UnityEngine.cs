@@ -249,17 +249,16 @@ namespace UnityEngine {
 		}
 		static void Physics(float dt) {
 			var bodies = GameObject.all.Where(g => g.Live).Select(g => g.rigidbody2D).Where(r => r).ToArray();
+			var joints = bodies.Select(r => r.GetComponent<HingeJoint2D>()).Where(j => j && j.connectedBody).ToArray();
+			foreach (var j in joints) j.offset ??= j.transform.position - j.connectedBody.transform.position;
 			foreach (var r in bodies) {
 				r.velocity = r.velocity + r.force * 0.02f;
 				r.force = default;
 				r.transform.position = r.transform.position + (Vector3)(r.velocity * dt);
 			}
-			foreach (var r in bodies) {
-				var j = r.GetComponent<HingeJoint2D>();
-				if (!j || !j.connectedBody) continue;
-				j.offset ??= r.transform.position - j.connectedBody.transform.position;
-				r.transform.position = j.connectedBody.transform.position + j.offset.Value;
-				r.velocity = j.connectedBody.velocity;
+			foreach (var j in joints) {
+				j.transform.position = j.connectedBody.transform.position + j.offset.Value;
+				j.rigidbody2D.velocity = j.connectedBody.velocity;
 			}
 			for (int i = 0; i < bodies.Length; i++)
 				for (int k = i + 1; k < bodies.Length; k++) {
