@@ -37,7 +37,6 @@ namespace UnityEngine {
 		}
 		internal bool Live => !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.Live);
 		public Rigidbody2D rigidbody2D => GetComponent<Rigidbody2D>();
-		public AudioSource audio => GetComponent<AudioSource>();
 		public T AddComponent<T>() where T : Component, new() {
 			var c = new T { gameObject = this };
 			comps.Add(c);
@@ -75,7 +74,7 @@ namespace UnityEngine {
 		internal bool started;
 		public Transform transform => gameObject.transform;
 		public Rigidbody2D rigidbody2D => gameObject.rigidbody2D;
-		public AudioSource audio => gameObject.audio;
+		public AudioSource audio => GetComponent<AudioSource>();
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 		public bool CompareTag(string t) => gameObject.CompareTag(t);
@@ -171,8 +170,8 @@ namespace UnityEngine {
 	}
 
 	public struct Color {
-		public float r, g, b, a;
-		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1; }
+		public float r, g, b;
+		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
 	}
 
 	public static class Time {
