@@ -20,8 +20,8 @@ if (Input.touchCount>= 1){
 	/// <summary>
 	/// The cap is kept at five times the speed, e.g. SetSpeed(2) gives RunSpeed 2 and MaxSpeed 10.
 	/// </summary>
-	public void SetSpeed(float i){
-		RunSpeed = i;
-		MaxSpeed = i * 5;
+	public void SetSpeed(float speed){
+		RunSpeed = speed;
+		MaxSpeed = speed * 5;
 	}
 }

@@ -28,7 +28,7 @@ public class Element : MonoBehaviour {
 			}
 }	
 	
-	public void AddDamage (float a) {
+	public void AddDamage (float damage) {
 		// Every hit slows time briefly, blocked hits included.
 		GameObject.FindGameObjectWithTag("Null").SendMessage("Slow",0.15f);
 		if(DontDamage)
@@ -39,7 +39,7 @@ public class Element : MonoBehaviour {
 		}
 		
 		//Отнимаем жизнь и проверяем ее наличие
-		HP -= a;
+		HP -= damage;
 		// Removing the joints and Element scripts turns the part into loose debris that can no
 		// longer deal or take hits.
 		if(HP <= 0){//Если < или = 0 удаляем все скрипты, отвечающие за изменение

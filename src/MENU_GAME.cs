@@ -52,8 +52,8 @@ public class MENU_GAME : MonoBehaviour {
 		
 	}
 	//Эффект замедления
-	public void SlowMoEffect(bool a){ 
-		if(a){Camera.main.GetComponent<MotionBlur>().enabled = true;}
+	public void SlowMoEffect(bool on){ 
+		if(on){Camera.main.GetComponent<MotionBlur>().enabled = true;}
 		else{Camera.main.GetComponent<MotionBlur>().enabled = false;}
 	}
 	/// <summary>
@@ -101,35 +101,35 @@ public class MENU_GAME : MonoBehaviour {
 	public void Quit(){
 		Application.Quit();
 	}
-	public void Play(string s){//Воспроизведение звуков
-		if(s=="Kick"){
+	public void Play(string sound){//Воспроизведение звуков
+		if(sound=="Kick"){
 			audio.PlayOneShot(Kick);
 		}
-		else if(s=="Block"){
+		else if(sound=="Block"){
 			audio.PlayOneShot(Block);
 		}
-		else if(s=="Button"){
+		else if(sound=="Button"){
 			audio.PlayOneShot(Button);
 		}
 	}	
-	public void AddBlood(Vector3 s){//Спавнит кровь
-		GameObject a =Instantiate(Blood[Random.Range(0,Blood.Length)],s,Quaternion.identity) as GameObject;
+	public void AddBlood(Vector3 position){//Спавнит кровь
+		GameObject blood =Instantiate(Blood[Random.Range(0,Blood.Length)],position,Quaternion.identity) as GameObject;
 		// The scale falls between 0.1 and 1.
 		var Size = Random.Range(0.1f,1);
-		a.transform.localScale = new Vector3(Size,Size,1);
+		blood.transform.localScale = new Vector3(Size,Size,1);
 		// A fixed z of -0.5 places the blood at the same depth every time.
-		a.transform.position = new Vector3(a.transform.position.x,a.transform.position.y,-0.5f);
+		blood.transform.position = new Vector3(blood.transform.position.x,blood.transform.position.y,-0.5f);
 	}
-	public void Slow(float i){//Замедление времени и его кадровые настройки
-		SlowMoInterval = i;
+	public void Slow(float interval){//Замедление времени и его кадровые настройки
+		SlowMoInterval = interval;
 		// The interval is measured in unscaled seconds from Time.time, so a 0.5 call gives half a
 		// second of slow motion.
 		Time.timeScale = SlowMoStrange;
 		SlowMoTimer = Time.time;
 		SlowMoEffect(true);
 	}
-	public void AddScore(int a){
-		Score += a;
+	public void AddScore(int points){
+		Score += points;
 		ScoreText.text = Score.ToString();
 		// One more opponent is added every fifth point, e.g. at scores 5, 10 and 15.
 		if(Score%5 == 0)
