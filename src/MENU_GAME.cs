@@ -83,10 +83,10 @@ public class MENU_GAME : MonoBehaviour {
 		// Start resets FragCount to 1, so each match begins with one opponent.
 		Start();
 	//Очищаем последний матч
-		GameObject[] DrawObj = GameObject.FindGameObjectsWithTag("temp");
+		GameObject[] TempObj = GameObject.FindGameObjectsWithTag("temp");
 		GameObject[] Player = GameObject.FindGameObjectsWithTag("Player");
 		GameObject[] Fragger = GameObject.FindGameObjectsWithTag("Frag");
-		for(int j=0;j<DrawObj.Length;j++){Destroy(DrawObj[j]);}
+		for(int j=0;j<TempObj.Length;j++){Destroy(TempObj[j]);}
 		for(int j=0;j<Player.Length;j++){Destroy(Player[j]);}
 		for(int j=0;j<Fragger.Length;j++){Destroy(Fragger[j]);}
 	//Создаем нового игрока
@@ -147,11 +147,11 @@ public class MENU_GAME : MonoBehaviour {
 	}
 	public void ClearScene(){
 		//Очищаем временные объекты
-		GameObject[] DrawObj = GameObject.FindGameObjectsWithTag("temp");
-		if(DrawObj.Length > MaxTempObj){
+		GameObject[] TempObj = GameObject.FindGameObjectsWithTag("temp");
+		if(TempObj.Length > MaxTempObj){
 			// Only the first found objects beyond MaxTempObj are removed, e.g. 13 found with a
 			// limit of 10 removes 3.
-			for(int j=0;j<DrawObj.Length-MaxTempObj;j++){Destroy(DrawObj[j]);}
+			for(int j=0;j<TempObj.Length-MaxTempObj;j++){Destroy(TempObj[j]);}
 		}
 
 	}
