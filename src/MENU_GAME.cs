@@ -122,8 +122,8 @@ public class MENU_GAME : MonoBehaviour {
 	}
 	public void Slow(float interval){//Замедление времени и его кадровые настройки
 		SlowMoInterval = interval;
-		// The interval is measured in unscaled seconds from Time.time, so a 0.5 call gives half a
-		// second of slow motion.
+		// The interval is measured in game seconds from Time.time, which runs slowed, so a 0.5 call gives
+		// half a second of game time.
 		Time.timeScale = SlowMoStrange;
 		SlowMoTimer = Time.time;
 		SlowMoEffect(true);
